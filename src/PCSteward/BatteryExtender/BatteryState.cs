@@ -1,0 +1,9 @@
+namespace PCSteward.BatteryExtender
+{
+    public enum BatteryState
+    {
+        Charging,
+        PluggedIn,
+        Unknown
+    }
+}
