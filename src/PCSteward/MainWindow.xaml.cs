@@ -940,6 +940,7 @@ namespace PCSteward
 					}
 					else
 						grdProfHDDInfo.Visibility = Visibility.Visible;
+					grdProfHDDInfo.ItemsSource = hdd.Attributes.Values.Where(x => x.HasData).ToList();
 				}
 				var nodes = treeModel.Nodes[0].Nodes;
 				// Picks the first hardware node whose text appears inside the drive model,
