@@ -126,12 +126,14 @@ namespace PCSteward
 			chbDisableAero.IsEnabled = PowerMngr.IsAeroSupport;
 			lblBatteryState.Content = SystemInformation.PowerStatus.ToString();
 			wavFile = Properties.Settings.Default.WAVFile;
+			tbFilePath.Text = wavFile;
 			batteryTimer = new DispatcherTimer();
 			batteryTimer.Interval = TimeSpan.FromMinutes(Properties.Settings.Default.RepeatSoundEvery);
 			batteryTimer.Tick += batteryTimer_Tick;
 
 			dispatcherTimer = new DispatcherTimer();
 			dispatcherTimer.Tick += dispatcherTimer_Tick;
+			dispatcherTimer.Tick += UpdateBatteryStatus;
 			dispatcherTimer.Interval = new TimeSpan(0, 0, 1);
 			sd = new SystemData();
 			var systemHwMonitor = new SystemHWMonitor.SystemHWMonitor();
@@ -203,13 +205,13 @@ namespace PCSteward
 				{
 					cmbPowerPlans.SelectedValue = activeScheme;
 
-					if (Properties.Settings.Default.OnAcScheme == Guid.NewGuid())
+					if (Properties.Settings.Default.OnAcScheme == Guid.Empty)
 						Properties.Settings.Default.OnAcScheme = activeScheme.SchemeGuid;
 
-					if (Properties.Settings.Default.OnFullBatteryScheme == Guid.NewGuid())
+					if (Properties.Settings.Default.OnFullBatteryScheme == Guid.Empty)
 						Properties.Settings.Default.OnFullBatteryScheme = activeScheme.SchemeGuid;
 
-					if (Properties.Settings.Default.OnLowBatteryScheme == Guid.NewGuid())
+					if (Properties.Settings.Default.OnLowBatteryScheme == Guid.Empty)
 						Properties.Settings.Default.OnLowBatteryScheme = activeScheme.SchemeGuid;
 				}
 
@@ -1086,6 +1088,7 @@ namespace PCSteward
 			{
 				Properties.Settings.Default.WAVFile = dlg.FileName;
 				wavFile = dlg.FileName;
+				tbFilePath.Text = wavFile;
 				Properties.Settings.Default.Save();
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.Win32;
 using PowerLineStatus = System.Windows.Forms.PowerLineStatus;
 using SystemInformation = System.Windows.Forms.SystemInformation;
@@ -16,6 +17,13 @@ namespace PCSteward.BatteryExtender
             SystemEvents.PowerModeChanged += (sender, e) =>
             {
                 if (e.Mode == PowerModes.StatusChange)
+                    Update();
+            };
+            // A new choice on the Power tab applies at once.
+            var choices = new[] { "OnAcScheme", "OnFullBatteryScheme", "OnLowBatteryScheme", "LowBatteryLevel", "DisableAeroOnBattery" };
+            Properties.Settings.Default.PropertyChanged += (sender, e) =>
+            {
+                if (choices.Contains(e.PropertyName))
                     Update();
             };
         }
