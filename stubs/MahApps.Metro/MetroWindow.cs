@@ -10,10 +10,10 @@ namespace MahApps.Metro.Controls
     public class MetroWindow : Window
     {
         public static readonly DependencyProperty WindowCommandsProperty =
-            DependencyProperty.Register("WindowCommands", typeof(WindowCommands), typeof(MetroWindow));
+            DependencyProperty.Register("WindowCommands", typeof(WindowCommands), typeof(MetroWindow), new PropertyMetadata(OnPartChanged));
 
         public static readonly DependencyProperty FlyoutsProperty =
-            DependencyProperty.Register("Flyouts", typeof(FlyoutsControl), typeof(MetroWindow));
+            DependencyProperty.Register("Flyouts", typeof(FlyoutsControl), typeof(MetroWindow), new PropertyMetadata(OnPartChanged));
 
         public WindowCommands WindowCommands
         {
@@ -51,6 +51,19 @@ namespace MahApps.Metro.Controls
             var adorner = new FrameworkElementFactory(typeof(AdornerDecorator));
             adorner.AppendChild(border);
             Template = new ControlTemplate(typeof(MetroWindow)) { VisualTree = adorner };
+        }
+
+        /// <summary>
+        /// The commands and the flyouts are the window's logical children, so that names and
+        /// resources inside them are found as in its content.
+        /// </summary>
+        private static void OnPartChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var window = (MetroWindow)d;
+            if (e.OldValue != null)
+                window.RemoveLogicalChild(e.OldValue);
+            if (e.NewValue != null)
+                window.AddLogicalChild(e.NewValue);
         }
     }
 
