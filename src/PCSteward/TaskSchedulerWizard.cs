@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Security.Principal;
@@ -22,6 +23,11 @@ namespace PCSteward
                 using (var ts = new TaskService())
                 {
                     var td = ts.NewTask();
+                    td.Principal.RunLevel = TaskRunLevel.Highest;
+                    td.Settings.DisallowStartIfOnBatteries = false;
+                    td.Settings.StopIfGoingOnBatteries = false;
+                    td.Settings.ExecutionTimeLimit = TimeSpan.Zero;
+                    td.Settings.Priority = ProcessPriorityClass.Normal;
                     td.RegistrationInfo.Description = "Starts PC Steward at logon";
                     td.Triggers.Add(new LogonTrigger { UserId = WindowsIdentity.GetCurrent().Name });
                     td.Actions.Add(new ExecAction(path, App.SilentStartArgument, Path.GetDirectoryName(path)));

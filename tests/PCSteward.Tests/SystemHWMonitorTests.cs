@@ -43,14 +43,15 @@ namespace PCSteward.Tests
         }
 
         [Fact]
-        public void NewHddHoldsTheSmartTableAndRejectsOtherIds()
+        public void NewHddHoldsAnEntryForEveryIdFrom1To255()
         {
             var hdd = new HDD();
             Assert.Contains("Power-on hours count", hdd.Attributes[9].Attribute);
             Assert.Equal("Temperature", hdd.Attributes[194].Attribute);
             Assert.All(hdd.Attributes.Values, x => Assert.False(x.HasData));
             Assert.Throws<KeyNotFoundException>(() => hdd.Attributes[0]);
-            Assert.Throws<KeyNotFoundException>(() => hdd.Attributes[100]);
+            Assert.Equal("Vendor specific", hdd.Attributes[100].Attribute);
+            Assert.Equal(255, hdd.Attributes.Count);
             Assert.NotSame(hdd.Attributes[9], new HDD().Attributes[9]);
         }
     }

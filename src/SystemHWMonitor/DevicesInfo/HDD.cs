@@ -9,8 +9,8 @@ namespace SystemHWMonitor.DevicesInfo
     public class HDD
     {
         /// <summary>
-        /// The standard SMART attribute ids and their names. A new HDD holds one SmartInfo for each
-        /// of them, so an id outside this table has no entry and its indexer throws.
+        /// The standard SMART attribute ids and their names. A new HDD holds one SmartInfo for every
+        /// id from 1 to 255, named from this table or "Vendor specific" for an id it lacks.
         /// </summary>
         static readonly Dictionary<int, String> SmartAttributeNames = new Dictionary<int, String>
         {
@@ -87,9 +87,10 @@ namespace SystemHWMonitor.DevicesInfo
         public HDD()
         {
             Attributes = new Dictionary<int, SmartInfo>();
-            foreach (KeyValuePair<int, String> attribute in SmartAttributeNames)
+            for (int id = 1; id <= 255; id++)
             {
-                Attributes.Add(attribute.Key, new SmartInfo(attribute.Value));
+                String name;
+                Attributes.Add(id, new SmartInfo(SmartAttributeNames.TryGetValue(id, out name) ? name : "Vendor specific"));
             }
         }
 
