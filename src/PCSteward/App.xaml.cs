@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace PCSteward
 {
@@ -25,7 +27,10 @@ namespace PCSteward
             base.OnStartup(e);
             _splash = new SplashScreen();
             if (!e.Args.Contains(SilentStartArgument))
+            {
                 _splash.Show();
+                _splash.Dispatcher.Invoke(DispatcherPriority.Render, new Action(() => { }));
+            }
             MainWindow = new MainWindow();
             MainWindow.Show();
         }

@@ -124,7 +124,7 @@ namespace PCSteward
 			cmbButteryLevels.ItemsSource = BatteryLevels;
 			cmbPlaySoundEvery.ItemsSource = new List<int> { 20, 10, 7, 5, 3, 1 };
 			chbDisableAero.IsEnabled = PowerMngr.IsAeroSupport;
-			lblBatteryState.Content = SystemInformation.PowerStatus.ToString();
+			lblBatteryState.Content = SystemInformation.PowerStatus.BatteryChargeStatus;
 			wavFile = Properties.Settings.Default.WAVFile;
 			tbFilePath.Text = wavFile;
 			batteryTimer = new DispatcherTimer();
@@ -1142,7 +1142,7 @@ namespace PCSteward
 			Dispatcher.BeginInvoke(
 				new ThreadStart(() =>
 				{
-					lblBatteryState.Content = SystemInformation.PowerStatus.ToString();
+					lblBatteryState.Content = SystemInformation.PowerStatus.BatteryChargeStatus;
 				}), null);
 			if (PowerLineStatus.Online != powerStatus.PowerLineStatus)
 			{

@@ -4,7 +4,7 @@ using PCSteward.BatteryExtender;
 namespace PCSteward.Resources.Controls
 {
     /// <summary>
-    /// The battery's level as a bar, with the percent and the state below it.
+    /// The battery's level as a bar, with the percent below it and the state when it is known.
     /// </summary>
     public class BatteryControl : UserControl
     {
@@ -44,7 +44,9 @@ namespace PCSteward.Resources.Controls
         private void Show()
         {
             bar.Value = batteryValue;
-            text.Text = string.Format("{0:0} % ({1})", batteryValue, state);
+            text.Text = state == BatteryState.Unknown
+                ? string.Format("{0:0} %", batteryValue)
+                : string.Format("{0:0} % ({1})", batteryValue, state);
         }
     }
 }
