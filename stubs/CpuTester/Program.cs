@@ -60,35 +60,38 @@ namespace CpuTester
         }
 
         /// <summary>
-        /// Solves A x = b for a random A of order n, stored by columns with leading dimension lda.
+        /// Solves A x = b for a random A of order n, stored by columns, one array of lda values each,
+        /// so that no single array passes the 2 GB that .NET Framework allows for one object.
         /// Gives the seconds of the solve, its GFlops, the residual |A x - b| and the residual
         /// scaled by n, the norms of A and x, and the machine epsilon.
         /// </summary>
         static double[] Run(int n, int lda, int threads, int seed)
         {
-            double[] a = new double[(long)lda * n];
+            double[][] a = new double[n][];
+            for (int j = 0; j < n; j++)
+                a[j] = new double[lda];
             double[] x = new double[n];
-            Fill(a, x, n, lda, seed);
+            Fill(a, x, n, seed);
             int[] pivots = new int[n];
 
             var watch = Stopwatch.StartNew();
-            Factor(a, n, lda, pivots, threads);
-            Solve(a, x, n, lda, pivots);
+            Factor(a, n, pivots, threads);
+            Solve(a, x, n, pivots);
             watch.Stop();
             double seconds = Math.Max(watch.Elapsed.TotalSeconds, 1e-9);
             double flops = 2.0 / 3.0 * n * (double)n * n + 2.0 * n * (double)n;
 
             // The matrix is made again from the same seed, so the check needs no copy of it.
             double[] b = new double[n];
-            Fill(a, b, n, lda, seed);
+            Fill(a, b, n, seed);
             double residual = 0, normA = 0, normX = 0;
             for (int i = 0; i < n; i++)
             {
                 double sum = -b[i], row = 0;
                 for (int j = 0; j < n; j++)
                 {
-                    sum += a[i + (long)j * lda] * x[j];
-                    row += Math.Abs(a[i + (long)j * lda]);
+                    sum += a[j][i] * x[j];
+                    row += Math.Abs(a[j][i]);
                 }
                 residual = Math.Max(residual, Math.Abs(sum));
                 normA = Math.Max(normA, row);
@@ -98,12 +101,12 @@ namespace CpuTester
             return new[] { seconds, flops / seconds / 1e9, residual, residual / (n * normA * normX * epsilon) };
         }
 
-        static void Fill(double[] a, double[] b, int n, int lda, int seed)
+        static void Fill(double[][] a, double[] b, int n, int seed)
         {
             var random = new Random(seed);
             for (int j = 0; j < n; j++)
                 for (int i = 0; i < n; i++)
-                    a[i + (long)j * lda] = random.NextDouble() - 0.5;
+                    a[j][i] = random.NextDouble() - 0.5;
             for (int i = 0; i < n; i++)
                 b[i] = random.NextDouble() - 0.5;
         }
@@ -112,41 +115,41 @@ namespace CpuTester
         /// A = P L U in place: at each step the largest entry of the column is swapped up, the
         /// column below it is scaled, and the columns to the right are updated on the threads.
         /// </summary>
-        static void Factor(double[] a, int n, int lda, int[] pivots, int threads)
+        static void Factor(double[][] a, int n, int[] pivots, int threads)
         {
             var options = new ParallelOptions { MaxDegreeOfParallelism = threads };
             for (int k = 0; k < n; k++)
             {
-                long colK = (long)k * lda;
+                double[] colK = a[k];
                 int p = k;
                 for (int i = k + 1; i < n; i++)
-                    if (Math.Abs(a[i + colK]) > Math.Abs(a[p + colK]))
+                    if (Math.Abs(colK[i]) > Math.Abs(colK[p]))
                         p = i;
                 pivots[k] = p;
                 if (p != k)
                 {
                     for (int j = 0; j < n; j++)
                     {
-                        long col = (long)j * lda;
-                        double swap = a[k + col];
-                        a[k + col] = a[p + col];
-                        a[p + col] = swap;
+                        double[] col = a[j];
+                        double swap = col[k];
+                        col[k] = col[p];
+                        col[p] = swap;
                     }
                 }
-                double pivot = a[k + colK];
+                double pivot = colK[k];
                 if (pivot == 0)
                     continue;
                 for (int i = k + 1; i < n; i++)
-                    a[i + colK] /= pivot;
+                    colK[i] /= pivot;
                 int step = k;
                 Parallel.For(k + 1, n, options, j =>
                 {
-                    long col = (long)j * lda;
-                    double factor = a[step + col];
+                    double[] col = a[j];
+                    double factor = col[step];
                     if (factor == 0)
                         return;
                     for (int i = step + 1; i < n; i++)
-                        a[i + col] -= a[i + (long)step * lda] * factor;
+                        col[i] -= colK[i] * factor;
                 });
             }
         }
@@ -154,7 +157,7 @@ namespace CpuTester
         /// <summary>
         /// Applies the row swaps to b, then solves L y = b and U x = y; x replaces b.
         /// </summary>
-        static void Solve(double[] a, double[] b, int n, int lda, int[] pivots)
+        static void Solve(double[][] a, double[] b, int n, int[] pivots)
         {
             for (int k = 0; k < n; k++)
             {
@@ -164,12 +167,12 @@ namespace CpuTester
             }
             for (int j = 0; j < n; j++)
                 for (int i = j + 1; i < n; i++)
-                    b[i] -= a[i + (long)j * lda] * b[j];
+                    b[i] -= a[j][i] * b[j];
             for (int j = n - 1; j >= 0; j--)
             {
-                b[j] /= a[j + (long)j * lda];
+                b[j] /= a[j][j];
                 for (int i = 0; i < j; i++)
-                    b[i] -= a[i + (long)j * lda] * b[j];
+                    b[i] -= a[j][i] * b[j];
             }
         }
     }

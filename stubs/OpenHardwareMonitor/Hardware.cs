@@ -1,6 +1,9 @@
 // Stands in for OpenHardwareMonitor.Hardware. It reads no sensor chip: the computer holds one CPU
-// whose one sensor is the processor's total load, read from the OS's performance counter.
+// with what Windows reports itself: the total load from the OS's performance counter, the core and
+// bus clocks from Win32_Processor, and the first ACPI thermal zone's temperature where there is one.
+using System;
 using System.Diagnostics;
+using System.Management;
 using Microsoft.Win32;
 
 namespace OpenHardwareMonitor.Hardware
@@ -102,11 +105,17 @@ namespace OpenHardwareMonitor.Hardware
     }
 
     /// <summary>
-    /// The processor, named as the registry names it, with its total load in percent.
+    /// The processor, named as the registry names it, with its total load in percent, its clocks in
+    /// MHz and, where Windows reports a thermal zone, its temperature in °C.
     /// </summary>
     internal class CpuLoad : IHardware
     {
+        private const string ThermalZoneQuery = "SELECT CurrentTemperature FROM MSAcpi_ThermalZoneTemperature";
         private readonly Sensor total = new Sensor { Name = "CPU Total", SensorType = SensorType.Load };
+        private readonly Sensor core = new Sensor { Name = "CPU Core", SensorType = SensorType.Clock };
+        private readonly Sensor bus = new Sensor { Name = "Bus Speed", SensorType = SensorType.Clock };
+        private readonly Sensor package;
+        private readonly ISensor[] sensors;
         private PerformanceCounter counter;
 
         public CpuLoad()
@@ -114,6 +123,13 @@ namespace OpenHardwareMonitor.Hardware
             var key = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0");
             object name = key != null ? key.GetValue("ProcessorNameString") : null;
             Name = name != null ? name.ToString().Trim() : "CPU";
+            if (ReadWmi(@"root\WMI", ThermalZoneQuery, "CurrentTemperature") != null)
+            {
+                package = new Sensor { Name = "CPU Package", SensorType = SensorType.Temperature };
+                sensors = new ISensor[] { total, core, bus, package };
+            }
+            else
+                sensors = new ISensor[] { total, core, bus };
         }
 
         public string Name { get; private set; }
@@ -130,11 +146,12 @@ namespace OpenHardwareMonitor.Hardware
 
         public ISensor[] Sensors
         {
-            get { return new ISensor[] { total }; }
+            get { return sensors; }
         }
 
         /// <summary>
-        /// Reads the counter; a machine without it leaves the value unknown. Its first reading is 0.
+        /// Reads the counter and WMI; a value that can't be read is left unknown. The load's first
+        /// reading is 0. The thermal zone gives tenths of a kelvin.
         /// </summary>
         public void Update()
         {
@@ -148,6 +165,27 @@ namespace OpenHardwareMonitor.Hardware
             {
                 total.Value = null;
             }
+            core.Value = ReadWmi(@"root\CIMV2", "SELECT CurrentClockSpeed FROM Win32_Processor", "CurrentClockSpeed");
+            bus.Value = ReadWmi(@"root\CIMV2", "SELECT ExtClock FROM Win32_Processor", "ExtClock");
+            if (package != null)
+                package.Value = ReadWmi(@"root\WMI", ThermalZoneQuery, "CurrentTemperature") / 10 - 273.15f;
+        }
+
+        /// <summary>
+        /// The property of the query's first object, or null when there is none or WMI fails.
+        /// </summary>
+        private static float? ReadWmi(string scope, string query, string property)
+        {
+            try
+            {
+                using (var searcher = new ManagementObjectSearcher(scope, query))
+                    foreach (ManagementObject mo in searcher.Get())
+                        return mo[property] != null ? Convert.ToSingle(mo[property]) : (float?)null;
+            }
+            catch
+            {
+            }
+            return null;
         }
     }
 }
