@@ -123,7 +123,7 @@ namespace OpenHardwareMonitor.Hardware
             var key = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0");
             object name = key != null ? key.GetValue("ProcessorNameString") : null;
             Name = name != null ? name.ToString().Trim() : "CPU";
-            if (ReadWmi(@"root\WMI", ThermalZoneQuery, "CurrentTemperature") != null)
+            if (ReadWmi(@"root\WMI", ThermalZoneQuery, "CurrentTemperature")[0] != null)
             {
                 package = new Sensor { Name = "CPU Package", SensorType = SensorType.Temperature };
                 sensors = new ISensor[] { total, core, bus, package };
@@ -165,27 +165,35 @@ namespace OpenHardwareMonitor.Hardware
             {
                 total.Value = null;
             }
-            core.Value = ReadWmi(@"root\CIMV2", "SELECT CurrentClockSpeed FROM Win32_Processor", "CurrentClockSpeed");
-            bus.Value = ReadWmi(@"root\CIMV2", "SELECT ExtClock FROM Win32_Processor", "ExtClock");
+            float?[] clocks = ReadWmi(@"root\CIMV2", "SELECT CurrentClockSpeed, ExtClock FROM Win32_Processor", "CurrentClockSpeed", "ExtClock");
+            core.Value = clocks[0];
+            bus.Value = clocks[1];
             if (package != null)
-                package.Value = ReadWmi(@"root\WMI", ThermalZoneQuery, "CurrentTemperature") / 10 - 273.15f;
+                package.Value = ReadWmi(@"root\WMI", ThermalZoneQuery, "CurrentTemperature")[0] / 10 - 273.15f;
         }
 
         /// <summary>
-        /// The property of the query's first object, or null when there is none or WMI fails.
+        /// The properties of the query's first object; each is null when there is no object, the
+        /// object lacks it or WMI fails.
         /// </summary>
-        private static float? ReadWmi(string scope, string query, string property)
+        private static float?[] ReadWmi(string scope, string query, params string[] properties)
         {
+            var values = new float?[properties.Length];
             try
             {
                 using (var searcher = new ManagementObjectSearcher(scope, query))
                     foreach (ManagementObject mo in searcher.Get())
-                        return mo[property] != null ? Convert.ToSingle(mo[property]) : (float?)null;
+                    {
+                        for (int i = 0; i < properties.Length; i++)
+                            values[i] = mo[properties[i]] != null ? Convert.ToSingle(mo[properties[i]]) : (float?)null;
+                        break;
+                    }
             }
             catch
             {
+                values = new float?[properties.Length];
             }
-            return null;
+            return values;
         }
     }
 }
