@@ -26,8 +26,9 @@ namespace SystemHWMonitor.DevicesInfo
         public static DefaultMainBoard GetMotherBoardInfo()
         {
 
-            // Every section shares one try. A null WMI property or a parse failure stops all the
-            // sections after it, and the board is returned partly filled.
+            // Every section shares one try. A null baseboard property reads as empty; any other
+            // null WMI property or a parse failure stops all the sections after it, and the board
+            // is returned partly filled.
             DefaultMainBoard mainBoard = new DefaultMainBoard();
             try
             {
@@ -35,10 +36,10 @@ namespace SystemHWMonitor.DevicesInfo
                 foreach (ManagementBaseObject mo in MOS.Get())
                 {
                     ManagementObject mbo = (ManagementObject)mo;
-                    mainBoard.Manufacturer = mbo["Manufacturer"].ToString().Trim();
-                    mainBoard.Model = mbo["Product"].ToString().Trim();
-                    mainBoard.SerialNumber = mbo["SerialNumber"].ToString().Trim();
-                    mainBoard.Version = mbo["Version"].ToString().Trim();
+                    mainBoard.Manufacturer = Convert.ToString(mbo["Manufacturer"]).Trim();
+                    mainBoard.Model = Convert.ToString(mbo["Product"]).Trim();
+                    mainBoard.SerialNumber = Convert.ToString(mbo["SerialNumber"]).Trim();
+                    mainBoard.Version = Convert.ToString(mbo["Version"]).Trim();
                 }
 
                 ManagementObjectSearcher BIOS = new ManagementObjectSearcher("SELECT * FROM Win32_BIOS");
@@ -245,7 +246,8 @@ namespace SystemHWMonitor.DevicesInfo
                         hdd.Serial = "No data";
                     }
 
-                    double HddSpace = Convert.ToDouble(mo["Size"].ToString().Trim());
+                    // A drive with no Size, such as an empty card reader slot, counts as 0 bytes.
+                    double HddSpace = Convert.ToDouble(mo["Size"]);
                     hdd.RealSize = (long)HddSpace;
                     // Uses decimal gigabytes. Example: 500107862016 bytes shows as "500.1 Gb".
                     hdd.Size = string.Format("{0:N1} Gb", (HddSpace / (1000000000)));
@@ -333,8 +335,9 @@ namespace SystemHWMonitor.DevicesInfo
                     }
                     // Falls back to position when neither id nor model matched. keyNumber only
                     // advances on this path, so it counts unmatched status objects, not all of
-                    // them. A missing key throws into the outer catch and ends the whole method.
-                    result[keyNumber].IsOK = !(bool)mo.Properties["PredictFailure"].Value;
+                    // them. A position with no drive is skipped, so the later passes still run.
+                    if (result.ContainsKey(keyNumber))
+                        result[keyNumber].IsOK = !(bool)mo.Properties["PredictFailure"].Value;
 
                     keyNumber++;
 
@@ -521,7 +524,7 @@ namespace SystemHWMonitor.DevicesInfo
                 if (moEach[pList[j]] != null)
                 {
                     var addresses = (String[])moEach[pList[j]];
-                    if (addresses[0] == "0.0.0.0") { break; }
+                    if (addresses[0] == "0.0.0.0") { continue; }
                     networkData.IPAddress = addresses[0];
                     // The second entry in IPAddress is taken as the IPv6 address when present.
                     if (addresses.Length > 1) networkData.IP6Address = addresses[1];
@@ -695,9 +698,9 @@ namespace SystemHWMonitor.DevicesInfo
             ManagementObjectCollection moc = adapters.Get();
             foreach (ManagementObject adapter in moc)
             {
-                // A null NetConnectionID throws here, and the exception is not caught by this
-                // method or its caller. With no matching adapter, the default text is returned.
-                connectionType = adapter["NetConnectionID"].ToString();
+                // With no matching adapter, or a null NetConnectionID, the default text is returned.
+                if (adapter["NetConnectionID"] != null)
+                    connectionType = adapter["NetConnectionID"].ToString();
             }
 
             return connectionType;
