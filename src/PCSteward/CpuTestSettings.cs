@@ -19,20 +19,21 @@ namespace PCSteward
         }
 
         /// <summary>
-        /// Parses text input; any field that fails IsDigits falls back to 100, 10 and 20
-        /// respectively.
+        /// Parses text input; any field that fails IsDigits or is no whole number falls back to
+        /// 100, 10 and 20 respectively.
         /// </summary>
         public CpuTestSettings( string memory , string loops , string threads)
         {
-            // IsDigits also accepts punctuation, so "1.5" passes here and int.Parse then throws a
-            // FormatException.
-            if (IsDigits(memory)) Memmory = int.Parse(memory);
+            // IsDigits also accepts punctuation, so "1.5" passes it and only int.TryParse
+            // turns it down.
+            int value;
+            if (IsDigits(memory) && int.TryParse(memory, out value)) Memmory = value;
             else Memmory = 100;
 
-            if (IsDigits(loops)) Loops = int.Parse(loops);
+            if (IsDigits(loops) && int.TryParse(loops, out value)) Loops = value;
             else Loops = 10;
 
-            if (IsDigits(threads)) Threads = int.Parse(threads);
+            if (IsDigits(threads) && int.TryParse(threads, out value)) Threads = value;
             else Threads = 20;
         }
 

@@ -32,8 +32,8 @@ namespace PCSteward
                 
             Tile tile=null;
             Style style=null;
-            // Holds the tooltip, which also serves as the key AutoUpdateTemparatureData uses to
-            // find each tile again.
+            // Holds the tooltip; AutoUpdateTemparatureData finds each tile again by its sensor,
+            // kept in the tile's Tag, as several sensors may share one tooltip.
             string s = "";
             foreach (Node tm in treeModel.Nodes[0].Nodes)
             {
@@ -64,13 +64,13 @@ namespace PCSteward
                 {
                     foreach (Node node in tm.Nodes[0].Nodes)
                     {
-                        // A type node with a single child makes its whole group one set: every
-                        // sensor in the group is added under the combined name.
+                        // A type node with a single child adds its sensor under the combined
+                        // name.
                         if (node is TypeNode && node.Nodes.Count == 1)
                         {
                             s = s + node.Text;
 
-                            foreach (Node n in tm.Nodes[0].Nodes)
+                            foreach (Node n in node.Nodes)
                             {
                                 if (n is SensorNode)
                                 {
@@ -88,11 +88,11 @@ namespace PCSteward
                                         else s = n.Text;
                                     }
                                     tile.ToolTip = s;
+                                    tile.Tag = n;
                                     tile.Count = ((SensorNode)n).Value;
                                 }
-                                // The tile variable persists across iterations, so a non-sensor
-                                // node adds the previous tile again.
-                                if (tile != null) wrapPanSensors.Children.Add(tile);
+                                // Only a tile made for this node is added, never the previous one.
+                                if (n is SensorNode) wrapPanSensors.Children.Add(tile);
                             }
                         }
                         else
@@ -111,9 +111,10 @@ namespace PCSteward
                                     else s = node.Text;
                                 }
                                 tile.ToolTip = s;
+                                tile.Tag = node;
                                 tile.Count = ((SensorNode)node).Value;
                             }
-                            if (tile != null) wrapPanSensors.Children.Add(tile);
+                            if (node is SensorNode) wrapPanSensors.Children.Add(tile);
                         }
                     }
                 }
@@ -192,8 +193,8 @@ namespace PCSteward
         }
 
         /// <summary>
-        /// Mirrors the constructor's tooltip building so that each tooltip matches the tile created
-        /// for the same sensor.
+        /// Mirrors the constructor's walk of the tree and gives each sensor's value to the tile
+        /// whose Tag holds that sensor.
         /// </summary>
         private void AutoUpdateTemparatureData(object sender, EventArgs e)
         {
@@ -233,7 +234,7 @@ namespace PCSteward
                                 {
                                     tooltip = tooltip + node.Text;
 
-                                    foreach (Node n in tm.Nodes[0].Nodes)
+                                    foreach (Node n in node.Nodes)
                                     {
                                         if (n is SensorNode)
                                         {
@@ -248,10 +249,8 @@ namespace PCSteward
                                             }
                                             if (wrapPanSensors.Children.Count > 0)
                                             {
-                                                // Matching is by case-insensitive substring, so the
-                                                // first tile whose tooltip contains this text gets
-                                                // the value.
-                                                DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).ToolTip.ToString().IndexOf(tooltip, StringComparison.OrdinalIgnoreCase) >= 0);
+                                                // The tile made for this very sensor gets the value.
+                                                DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == n);
                                                 if (a != null && a is Tile) ((Tile)a).Count = ((SensorNode)n).Value;
                                             }
                                         }
@@ -268,7 +267,7 @@ namespace PCSteward
                                                 tooltip = "Motherboard "+node.Text;
                                         else tooltip = node.Text;
                                     }
-                                    DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).ToolTip.ToString().IndexOf(tooltip, StringComparison.OrdinalIgnoreCase) >= 0);
+                                    DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == node);
                                     if (a != null && a is Tile) ((Tile)a).Count = ((SensorNode)node).Value;
                                 }
 

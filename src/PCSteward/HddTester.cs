@@ -36,6 +36,7 @@ namespace PCSteward
         HiPerfTimer[] async_timers = new HiPerfTimer[64]; // массив объектов, в каждом из которых замеряется время операции одного потока
         public static int[] A_4k_w = new int[64]; // массив, в котором учитывается текущий записываемый блок по всем потокам
         public static int[] A_4k_r = new int[64]; // массив, в котором учитывается текущий читаемый блок по всем потокам
+        private volatile IOException async_error; // the first failed write of Write_Async_4K's threads
         
         // Конструкторы
         public HddTester()
@@ -306,7 +307,7 @@ namespace PCSteward
                             // Returns without deleting the file or stopping the timers.
                             return 0;
                         }
-                        W_f_4k = i;
+                        W_f_4k = (i + 1);
                         long position = rnd.Next(262144);
                         fso.Position = (position * 4096);
                         fso.Write(fileBytes_rnd, 0, 4096);
@@ -362,7 +363,7 @@ namespace PCSteward
                     {
                         if (stopWatch.Elapsed.TotalMilliseconds >= 20000)
                         {
-                            W_a = (i + 1);
+                            W_a = i;
                             break;
                         }
                         if (worker.CancellationPending)
@@ -396,6 +397,7 @@ namespace PCSteward
             Random rand = new Random();
             HiPerfTimer time = new HiPerfTimer();
             byte[] bytes = new byte[1048576];
+            R_a = 0;
             // The path argument is replaced by the raw device id, so this test reads the physical
             // disk, not a file.
             path = hdd.HddDeviceId;
@@ -422,7 +424,7 @@ namespace PCSteward
                         {
                             break;
                         }
-                        R_a = i;
+                        R_a = (i + 1);
                         // Random 4 KB-aligned offset within hdd.RealSize; e.g. RealSize 1 TB gives
                         // offsets up to about 244 million × 4096.
                         long position = (long)(rand.NextDouble() * Convert.ToDouble(hdd.RealSize) / 4096);
@@ -433,8 +435,8 @@ namespace PCSteward
                 }
                 sw.Stop();
                 time.Stop();
-                // Divides by R_a + 1 because R_a holds the last loop index, not the count.
-                return (double)(time.Duration / (R_a + 1));
+                // Mean seconds per read; 0 if nothing was read.
+                return R_a > 0 ? (double)(time.Duration / R_a) : 0;
             }            
         }
         /// <summary>
@@ -462,6 +464,7 @@ namespace PCSteward
                 likvid += async_timers[i].Duration;
             }
             async_timer.Stop();
+            if (async_error != null) throw new IOException(async_error.Message, async_error);
             double overallVelocity = likvid / 64; 
             if (worker.CancellationPending)
             {
@@ -473,7 +476,8 @@ namespace PCSteward
         }
         public void async_4k_write(object o)
         {
-            Random rnd = new Random();
+            // A time seed alone would be the same for threads started within milliseconds.
+            Random rnd = new Random(Guid.NewGuid().GetHashCode());
             Thread.BeginThreadAffinity();
 
             ThreadData threadData = (ThreadData)o;
@@ -523,22 +527,34 @@ namespace PCSteward
 
             async_timers[threadNum].Start(); // Начало замера скорости записи для данного потока
 
-            for (int i = 0; i < 4096; i++)
+            try
             {
-                if ((i % 32 == 0) && (threadData.worker.CancellationPending))
+                for (int i = 0; i < 4096; i++)
                 {
-                    fso.Flush();
-                    fso.Close();
-                    async_timers[threadNum].Stop(); // Досрочный выход с остановкой таймера
-                    return;
+                    if ((i % 32 == 0) && (threadData.worker.CancellationPending))
+                    {
+                        fso.Flush();
+                        fso.Close();
+                        async_timers[threadNum].Stop(); // Досрочный выход с остановкой таймера
+                        return;
+                    }
+                    A_4k_w[threadNum] = i;
+                    // Random offset within the 16 MiB file, 4 KB-aligned.
+                    int position = rnd.Next(4096);
+                    fso.Position = position * 4096;
+                    fso.Write(fileBytes_rnd, 0, 4096);
                 }
-                A_4k_w[threadNum] = i;
-                // Random offset within the 16 MiB file, 4 KB-aligned.
-                int position = rnd.Next(4096);
-                fso.Position = position * 4096;
-                fso.Write(fileBytes_rnd, 0, 4096);
+                fso.Flush();
             }
-            fso.Flush();
+            catch (IOException ex)
+            {
+                // A failed write, such as on a full disk, closes the file and is thrown again by
+                // Write_Async_4K once every thread has ended.
+                async_timers[threadNum].Stop();
+                fso.Close();
+                async_error = ex;
+                return;
+            }
             async_timers[threadNum].Stop(); // Остановка замера скорости записи этого потока
             fso.Close(); // Закрытие файла
             Thread.EndThreadAffinity();
@@ -634,7 +650,7 @@ namespace PCSteward
         }
         private void async_4k_read(object o)
         {
-            Random rnd = new Random();
+            Random rnd = new Random(Guid.NewGuid().GetHashCode());
             Thread.BeginThreadAffinity();
 
             ThreadData threadData = (ThreadData)o;

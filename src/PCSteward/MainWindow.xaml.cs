@@ -730,7 +730,11 @@ namespace PCSteward
 					if (bgwCPUTest != null)
 					{
 						if (bgwCPUTest.IsBusy)
+						{
 							bgwCPUTest.CancelAsync();
+							// The tester process would outlive the window.
+							LinProcess.Kill();
+						}
 						bgwCPUTest.Dispose();
 					}
 				}
@@ -1433,8 +1437,16 @@ namespace PCSteward
 					CPUTestEndedGUIActions();
 					btnCPUBeginStress.Visibility = Visibility.Visible;
 					// Killing the tester process ends WaitForExit in the worker, so the worker can
-					// finish and observe the cancellation.
-					LinProcess.Kill();
+					// finish and observe the cancellation. A tester not started yet, or already
+					// exited, has nothing to kill.
+					try
+					{
+						if (LinProcess != null)
+							LinProcess.Kill();
+					}
+					catch (InvalidOperationException)
+					{
+					}
 				}
 			}
 		}
@@ -1763,9 +1775,9 @@ namespace PCSteward
 					break;
 				case CurrentHddTest.TestSeqW:
 					// A value of -1 means the temp file is still being prepared. The label is
-					// hidden until real figures arrive.
+					// collapsed until real figures arrive.
 					if (HddTester.W_f_s == -1)
-						lblSegTestWrite.Visibility = Visibility.Hidden;
+						lblSegTestWrite.Visibility = Visibility.Collapsed;
 					else
 					{
 						if (lblSegTestWrite.Visibility == Visibility.Collapsed)
@@ -1788,7 +1800,7 @@ namespace PCSteward
 				case CurrentHddTest.Test4KW:
 					if (HddTester.W_f_4k == -1)
 					{
-						lbl4KTestWrite.Visibility = Visibility.Hidden;
+						lbl4KTestWrite.Visibility = Visibility.Collapsed;
 						tblcurrentTest.Text = "Create temp file for 'Disk random 4kb blocks write' Test";
 
 					}
@@ -1836,7 +1848,7 @@ namespace PCSteward
 					if (HddTester.W_a == -1)
 					{
 						tblcurrentTest.Text = "Create temp file for 'Disk Access write time' Test";
-						lblAccTestWrite.Visibility = Visibility.Hidden;
+						lblAccTestWrite.Visibility = Visibility.Collapsed;
 					}
 					else
 					{
@@ -1965,9 +1977,9 @@ namespace PCSteward
 			dtHddTime.Stop();
 			dtHddTotalTime.IsEnabled = false;
 			dtHddTotalTime.Stop();
-			if (e.Cancelled)
+			if (e.Cancelled || e.Error != null)
 			{
-				tblcurrentTest.Text = "Cancelled";
+				tblcurrentTest.Text = e.Cancelled ? "Cancelled" : e.Error.Message;
 				lblSegTestRead.FontWeight = FontWeights.Normal;
 				lblSegTestWrite.FontWeight = FontWeights.Normal;
 				lbl4KTestRead.FontWeight = FontWeights.Normal;
@@ -1976,7 +1988,7 @@ namespace PCSteward
 				lbl4KThrTestWrite.FontWeight = FontWeights.Normal;
 				lblAccTestRead.FontWeight = FontWeights.Normal;
 				lblAccTestWrite.FontWeight = FontWeights.Normal;
-				// After a cancel the sequential test file may remain. It is deleted on a separate
+				// After a cancel or a failure the test file may remain. It is deleted on a separate
 				// thread so the UI thread does not wait on disk I/O.
 				var th = new Thread(() =>
 				{

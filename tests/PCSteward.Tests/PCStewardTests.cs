@@ -15,7 +15,8 @@ namespace PCSteward.Tests
             Assert.Equal(new[] { 512, 5, 8 }, new[] { settings.Memmory, settings.Loops, settings.Threads });
             settings = new CpuTestSettings("", "five", null);
             Assert.Equal(new[] { 100, 10, 20 }, new[] { settings.Memmory, settings.Loops, settings.Threads });
-            Assert.Throws<FormatException>(() => new CpuTestSettings("1.5", "1", "1"));
+            settings = new CpuTestSettings("1.5", "2,5", "8");
+            Assert.Equal(new[] { 100, 10, 8 }, new[] { settings.Memmory, settings.Loops, settings.Threads });
         }
 
         [Fact]
