@@ -206,47 +206,18 @@ namespace PCSteward
                     DependencyObject o = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault( x => x is Label && ((Label)x).Content.ToString().IndexOf("no data",StringComparison.OrdinalIgnoreCase)>=0);
                     if (o != null) { Stop();  return; }
                 }
-                    string tooltip = "";
                     foreach (Node tm in treeModel.Nodes[0].Nodes)
                     {
-                        tooltip = "";
-                        if (tm.Image.IndexOf("chipset.png", StringComparison.OrdinalIgnoreCase) >= 0)//motherboard
-                        {
-                            tooltip = "Motherboard ";
-                        }
-                        else if (tm.Image.IndexOf("processor.png", StringComparison.OrdinalIgnoreCase) >= 0) //CPU
-                        {
-                            tooltip = "";
-                        }
-                        else if (tm.Image.IndexOf("harddrive.png", StringComparison.OrdinalIgnoreCase) >= 0) //Hard Disk 
-                        {
-                            tooltip = "HDD " + tm.Text;
-                        }
-                        else
-                        {
-                            tooltip = tm.Text + " ";
-                        }
                         if (tm.Nodes.Count == 1)
                         {
                             foreach (Node node in tm.Nodes[0].Nodes)
                             {
                                 if (node is TypeNode && node.Nodes.Count == 1)
                                 {
-                                    tooltip = tooltip + node.Text;
-
                                     foreach (Node n in node.Nodes)
                                     {
                                         if (n is SensorNode)
                                         {
-                                            if (n.Text.IndexOf("temperature", StringComparison.OrdinalIgnoreCase) < 0)
-                                            {
-                                                if (tooltip.IndexOf("Motherboard ", StringComparison.OrdinalIgnoreCase) >= 0)
-                                                    if (tooltip.Length == "Motherboard ".Length)
-                                                        tooltip +=n.Text;
-                                                    else
-                                                        tooltip = "Motherboard "+n.Text;
-                                                else tooltip = n.Text;
-                                            }
                                             if (wrapPanSensors.Children.Count > 0)
                                             {
                                                 // The tile made for this very sensor gets the value.
@@ -258,15 +229,6 @@ namespace PCSteward
                                 }
                                 else if (node is SensorNode)
                                 {
-                                    if (node.Text.IndexOf("temperature", StringComparison.OrdinalIgnoreCase) < 0)
-                                    {
-                                        if (tooltip.IndexOf("Motherboard ", StringComparison.OrdinalIgnoreCase) >= 0)
-                                            if (tooltip.Length == "Motherboard ".Length)
-                                                tooltip += node.Text;
-                                            else
-                                                tooltip = "Motherboard "+node.Text;
-                                        else tooltip = node.Text;
-                                    }
                                     DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == node);
                                     if (a != null && a is Tile) ((Tile)a).Count = ((SensorNode)node).Value;
                                 }
