@@ -663,8 +663,7 @@ namespace PCSteward
 				// A zero count leaves num at 0, which avoids dividing by zero.
 				if (count != 0)
 					num = num / count;
-				// Unit value 0 is Celsius; any other value shows °F.
-				tileCPUInfo.Count = string.Format("{0:N1} {1}", num, (int)unitManager.TemperatureUnit == 0 ? "°C" : "°F");
+				tileCPUInfo.Count = string.Format("{0:N1} {1}", num, unitManager.TemperatureUnit == TemperatureUnit.Celsius ? "°C" : "°F");
 
 			}
 		}
@@ -995,11 +994,9 @@ namespace PCSteward
 		{
 			var ps = SystemInformation.PowerStatus;
 			cntrlBattery.BatteryValue = Math.Round(ps.BatteryLifePercent * 100);
-			int charge = (int)ps.BatteryChargeStatus;
-			var line = ps.PowerLineStatus;
-			// A charge status below 128 means the NoSystemBattery flag is not set. At 98% or above
+			// A charge status below NoSystemBattery means that flag is not set. At 98% or above
 			// on mains, the battery counts as plugged in, not charging.
-			if (ps.PowerLineStatus == PowerLineStatus.Online && (charge < 128)
+			if (ps.PowerLineStatus == PowerLineStatus.Online && (ps.BatteryChargeStatus < BatteryChargeStatus.NoSystemBattery)
 				&& ps.BatteryLifePercent < 0.98)
 				cntrlBattery.State = BatteryState.Charging;
 			else if (ps.PowerLineStatus == PowerLineStatus.Online && (ps.BatteryLifePercent >= 0.98 || ps.BatteryChargeStatus == BatteryChargeStatus.NoSystemBattery))
@@ -1305,8 +1302,7 @@ namespace PCSteward
 				unitManager.TemperatureUnit = TemperatureUnit.Celsius;
 			else
 				unitManager.TemperatureUnit = TemperatureUnit.Fahrenheit;
-			// Unit value 0 means Celsius.
-			tileTempUnit.Count = (int)unitManager.TemperatureUnit == 0 ? "°C" : "°F";
+			tileTempUnit.Count = unitManager.TemperatureUnit == TemperatureUnit.Celsius ? "°C" : "°F";
 		}
 
 		private void TileTempGadgetClick(object sender, RoutedEventArgs e)
