@@ -53,7 +53,7 @@ namespace PCSteward
             {
                 // Counter ticks divided by ticks per second give seconds; if Stop was never
                 // called, the result is negative.
-                return (double)(stopTime - startTime) / (double)freq;
+                return (double)(stopTime - startTime) / freq;
             }
         }
         public long Frequency

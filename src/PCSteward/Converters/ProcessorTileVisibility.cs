@@ -17,7 +17,7 @@ namespace PCSteward.Converters
             {
                 // The match is case-insensitive, so "Intel" and "INTEL" both keep the tile
                 // visible.
-                if (((string)value).ToString().IndexOf("intel", StringComparison.OrdinalIgnoreCase) < 0) return Visibility.Collapsed;
+                if (((string)value).IndexOf("intel", StringComparison.OrdinalIgnoreCase) < 0) return Visibility.Collapsed;
             }
             return Visibility.Visible;
         }

@@ -35,17 +35,15 @@ namespace SystemHWMonitor.DevicesInfo
                 ManagementObjectSearcher MOS = new ManagementObjectSearcher("SELECT * FROM Win32_BaseBoard");
                 foreach (ManagementBaseObject mo in MOS.Get())
                 {
-                    ManagementObject mbo = (ManagementObject)mo;
-                    mainBoard.Manufacturer = Convert.ToString(mbo["Manufacturer"]).Trim();
-                    mainBoard.Model = Convert.ToString(mbo["Product"]).Trim();
-                    mainBoard.SerialNumber = Convert.ToString(mbo["SerialNumber"]).Trim();
-                    mainBoard.Version = Convert.ToString(mbo["Version"]).Trim();
+                    mainBoard.Manufacturer = Convert.ToString(mo["Manufacturer"]).Trim();
+                    mainBoard.Model = Convert.ToString(mo["Product"]).Trim();
+                    mainBoard.SerialNumber = Convert.ToString(mo["SerialNumber"]).Trim();
+                    mainBoard.Version = Convert.ToString(mo["Version"]).Trim();
                 }
 
                 ManagementObjectSearcher BIOS = new ManagementObjectSearcher("SELECT * FROM Win32_BIOS");
-                foreach (ManagementBaseObject bo in BIOS.Get())
+                foreach (ManagementBaseObject mbo in BIOS.Get())
                 {
-                    ManagementObject mbo = (ManagementObject)bo;
                     mainBoard.BIOSManufacturer = mbo["Manufacturer"].ToString().Trim();
 
 
@@ -75,16 +73,15 @@ namespace SystemHWMonitor.DevicesInfo
                 foreach (ManagementBaseObject m in Mem.Get())    // Each MemoryDevice is slot
                 {
 
-                    ManagementObject mongObj = (ManagementObject)m;
                     MemmoryBlank ml = new MemmoryBlank();
                     mainBoard.MemorySlotsCount += 1;
                     // The slot number is the text after "Memory Device " in DeviceID. A missing
                     // prefix yields an empty string, Convert.ToInt32 then throws, and the outer
                     // catch stops all later sections.
-                    string devid = ExtractSubstring(mongObj["DeviceID"].ToString(), "Memory Device ");
+                    string devid = ExtractSubstring(m["DeviceID"].ToString(), "Memory Device ");
                     ml.DeviceId = Convert.ToInt32(devid);
-                    double startingAddress = Convert.ToDouble(mongObj["StartingAddress"].ToString());
-                    double endingAddress = Convert.ToDouble(mongObj["EndingAddress"].ToString());
+                    double startingAddress = Convert.ToDouble(m["StartingAddress"].ToString());
+                    double endingAddress = Convert.ToDouble(m["EndingAddress"].ToString());
                     double slotSize = endingAddress - startingAddress;
                     // A zero or negative span leaves Size unset, but the slot is still counted and
                     // added.
@@ -208,8 +205,6 @@ namespace SystemHWMonitor.DevicesInfo
                 {
 
                     HDD hdd = new HDD();
-                    PropertyData[] propertyData = new PropertyData[100];
-                    mo.Properties.CopyTo(propertyData, 0);
 
                     hdd.Model = mo["Model"].ToString().Trim();
                     hdd.Type = mo["InterfaceType"].ToString().Trim();
@@ -511,8 +506,6 @@ namespace SystemHWMonitor.DevicesInfo
             foreach (ManagementObject moEach in moc)
             {
                 var networkData = new NetworkData();
-                PropertyData[] propertyData = new PropertyData[100];
-                moEach.Properties.CopyTo(propertyData, 0);
                 j = 0;
                 if (moEach[pList[j]] != null)
                 {
