@@ -241,7 +241,6 @@ namespace PCSteward
 		private TreeModel CreateTemperatureModel(TreeModel tm)
 		{
 			var tprModel = new TreeModel();
-			var str = "";
 			if (tm != null && tm.Nodes.Count == 1)
 			{
 				var title = new Node(Environment.MachineName);
@@ -274,7 +273,6 @@ namespace PCSteward
 		private TreeModel CreateSensorModel(TreeModel tm, string text)
 		{
 			var tprModel = new TreeModel();
-			var str = "";
 			if (tm != null && tm.Nodes.Count == 1)
 			{
 				var title = new Node(Environment.MachineName);
@@ -356,7 +354,6 @@ namespace PCSteward
 		/// </summary>
 		private static void GetAllSensorData(Node rootNode, Node hwNode)
 		{
-			var str = "";
 			var node = new Node(hwNode.Text);
 			node.Image = hwNode.Image;
 			foreach (var tempNode in hwNode.Nodes)
@@ -370,14 +367,6 @@ namespace PCSteward
 						foreach (var item1 in ((TypeNode)tempNode).Nodes)
 						{
 							newTypeNode.Nodes.Add(((SensorNode)item1).Clone() as SensorNode);
-							if (item1.Text.IndexOf(tempNode.Text, StringComparison.OrdinalIgnoreCase) >= 0)
-							{
-								str = node.Text;
-							}
-							else
-							{
-								str = item1.Text;
-							}
 						}
 						node.Nodes.Add(newTypeNode);
 					}
@@ -391,7 +380,6 @@ namespace PCSteward
 		/// </summary>
 		private static void GetSensorData(Node rootNode, Node hwNode, string text)
 		{
-			var str = "";
 			var xnode = hwNode.Nodes.FirstOrDefault(x => x.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
 			if (xnode != null)
 			{
@@ -403,14 +391,6 @@ namespace PCSteward
 					foreach (var tempNode in ((TypeNode)xnode).Nodes)
 					{
 						newTypeNode.Nodes.Add(((SensorNode)tempNode).Clone() as SensorNode);
-						if (tempNode.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
-						{
-							str = node.Text;
-						}
-						else
-						{
-							str = tempNode.Text;
-						}
 					}
 					node.Nodes.Add(newTypeNode);
 				}
@@ -422,7 +402,6 @@ namespace PCSteward
 		/// </summary>
 		private static void GetTemperatureSensorData(Node rootNode, Node hwNode)
 		{
-			var str = "";
 			var xnode =
 				hwNode.Nodes.FirstOrDefault(x => x.Text.IndexOf("temperature", StringComparison.OrdinalIgnoreCase) >= 0);
 			if (xnode != null)
@@ -435,14 +414,6 @@ namespace PCSteward
 					foreach (var tempNode in ((TypeNode)xnode).Nodes)
 					{
 						newTypeNode.Nodes.Add(((SensorNode)tempNode).Clone() as SensorNode);
-						if (tempNode.Text.IndexOf("temperature", StringComparison.OrdinalIgnoreCase) >= 0)
-						{
-							str = node.Text;
-						}
-						else
-						{
-							str = tempNode.Text;
-						}
 					}
 					node.Nodes.Add(newTypeNode);
 				}
@@ -620,9 +591,8 @@ namespace PCSteward
 				{
 					if (node.Text.IndexOf("load", StringComparison.OrdinalIgnoreCase) >= 0)
 					{
-						foreach (var xnode1 in node.Nodes)
+						foreach (var snode in node.Nodes)
 						{
-							var snode = xnode1;
 							var info = new SensorsData();
 							info.SensorName = ((SensorNode)snode).Text;
 							info.SensorValue = ((SensorNode)snode).Value;
@@ -632,9 +602,8 @@ namespace PCSteward
 					}
 					if (node.Text.IndexOf("temperat", StringComparison.OrdinalIgnoreCase) >= 0)
 					{
-						foreach (var xnode1 in node.Nodes)
+						foreach (var temp in node.Nodes)
 						{
-							var temp = xnode1;
 							var info = new SensorsData();
 							info.SensorName = ((SensorNode)temp).Text;
 							info.SensorValue = ((SensorNode)temp).Value;
@@ -642,7 +611,7 @@ namespace PCSteward
 							lvCPUTemp.Items.Add(info);
 							count++;
 
-							if (((SensorNode)temp) != null)
+							if (temp != null)
 							{
 								// Only the leading number of a value such as "45.0 °C" is added to
 								// the average. Values without a space or with a non-numeric first
@@ -1029,9 +998,7 @@ namespace PCSteward
 			var ps = SystemInformation.PowerStatus;
 			if (ps.PowerLineStatus != PowerLineStatus.Online)
 			{
-				ThreadStart t = null;
-				string lifeLeft;
-				lifeLeft = GetLifeRemaining(ps);
+				string lifeLeft = GetLifeRemaining(ps);
 				if (!string.IsNullOrEmpty(lifeLeft))
 				{
 					// The updates go through BeginInvoke so this method can be called from non-UI
@@ -1527,10 +1494,6 @@ namespace PCSteward
 				{
 					e.Cancel = true;
 				}
-				else
-				{
-
-				}
 			}
 		}
 		private void bgwCPUTest_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1812,22 +1775,22 @@ namespace PCSteward
 					break;
 				case CurrentHddTest.Test4KThrR:
 
-					int a = 0;
+					int readBlocks = 0;
 					// Sums the 64 per-thread block counters of the threaded 4K test before
 					// converting to MB/s the same way as the single-thread case.
 					for (int i = 0; i < 64; i++)
-						a += HddTester.A_4k_r[i];
+						readBlocks += HddTester.A_4k_r[i];
 					temp_timer.Stop();
-					lbl4KThrTestRead.Content = string.Format("{0:0.00} MB/s", ((double)a * 4096) / 1048576 / temp_timer.Duration);
+					lbl4KThrTestRead.Content = string.Format("{0:0.00} MB/s", ((double)readBlocks * 4096) / 1048576 / temp_timer.Duration);
 					lbl4KThrTestRead.FontWeight = counter % 2 == 0 ? FontWeights.SemiBold : FontWeights.Normal;
 					tblcurrentTest.Text = "Runned 'Disk random 4kb blocks with 64-threads read' Test";
 					break;
 				case CurrentHddTest.Test4KThrW:
-					int b = 0;
+					int writtenBlocks = 0;
 					for (int i = 0; i < 64; i++)
-						b += HddTester.A_4k_w[i];
+						writtenBlocks += HddTester.A_4k_w[i];
 					temp_timer.Stop();
-					lbl4KThrTestWrite.Content = string.Format("{0:0.00} MB/s", ((double)b * 4096) / 1048576 / temp_timer.Duration);
+					lbl4KThrTestWrite.Content = string.Format("{0:0.00} MB/s", ((double)writtenBlocks * 4096) / 1048576 / temp_timer.Duration);
 					lbl4KThrTestWrite.FontWeight = counter % 2 == 0 ? FontWeights.SemiBold : FontWeights.Normal;
 					tblcurrentTest.Text = "Runned 'Disk random 4kb blocks with 64-threads write' Test";
 					break;
@@ -2063,7 +2026,7 @@ namespace PCSteward
 						timer.Stop();
 						// 512 divided by elapsed time is the reported sequential rate. It is also
 						// the value the label keeps once the phase ends.
-						worker.ReportProgress(100, new HddTestResultData { TestResult = (double)512 / ((double)timer.Duration), TestType = CurrentHddTest.TestSeqW });
+						worker.ReportProgress(100, new HddTestResultData { TestResult = 512 / timer.Duration, TestType = CurrentHddTest.TestSeqW });
 						if (worker.CancellationPending)
 						{
 							e.Cancel = true;
@@ -2074,7 +2037,7 @@ namespace PCSteward
 						timer.Start();
 						hddtester.read_file_seq(path, worker);
 						timer.Stop();
-						worker.ReportProgress(100, new HddTestResultData { TestResult = (double)512 / ((double)timer.Duration), TestType = CurrentHddTest.TestSeqR });
+						worker.ReportProgress(100, new HddTestResultData { TestResult = 512 / timer.Duration, TestType = CurrentHddTest.TestSeqR });
 						if (worker.CancellationPending)
 						{
 							e.Cancel = true;
@@ -2164,13 +2127,6 @@ namespace PCSteward
 					{
 						e.Cancel = true;
 					}
-					else
-					{
-
-					}
-				}
-				else
-				{
 				}
 			}
 		}
