@@ -34,28 +34,28 @@ namespace PCSteward
             Style style=null;
             // Holds the tooltip; AutoUpdateTemparatureData finds each tile again by its sensor,
             // kept in the tile's Tag, as several sensors may share one tooltip.
-            string s = "";
+            string toolTip = "";
             foreach (Node tm in treeModel.Nodes[0].Nodes)
             {
-                s = "";
+                toolTip = "";
                 if (tm.Image.IndexOf("chipset.png", StringComparison.OrdinalIgnoreCase) >= 0)//motherboard
                 {
-                    s = "Motherboard ";
+                    toolTip = "Motherboard ";
                     style = (Style)this.FindResource("tileMainBoardStyle");
                 }
                 else if (tm.Image.IndexOf("processor.png", StringComparison.OrdinalIgnoreCase) >= 0) //CPU
                 {
-                    s = "";
+                    toolTip = "";
                     style = (Style)this.FindResource("tileCPUStyle");
                 }
                 else if (tm.Image.IndexOf("harddrive.png", StringComparison.OrdinalIgnoreCase) >= 0) //Hard Disk 
                 {
-                    s = "HDD "+tm.Text;
+                    toolTip = "HDD "+tm.Text;
                     style = (Style)this.FindResource("tileHddStyle");
                 }
                 else
                 {
-                    s = tm.Text+" ";
+                    toolTip = tm.Text+" ";
                     style = (Style)this.FindResource("tileOtherStyle");
                 }
                 // Only hardware with exactly one child group is scanned; other shapes produce no
@@ -68,7 +68,7 @@ namespace PCSteward
                         // name.
                         if (node is TypeNode && node.Nodes.Count == 1)
                         {
-                            s = s + node.Text;
+                            toolTip = toolTip + node.Text;
 
                             foreach (Node n in node.Nodes)
                             {
@@ -80,14 +80,14 @@ namespace PCSteward
                                     // sensors replace the tooltip with their own name.
                                     if (n.Text.IndexOf("temperature", StringComparison.OrdinalIgnoreCase) < 0)
                                     {
-                                        if (s.IndexOf("Motherboard ", StringComparison.OrdinalIgnoreCase) >= 0)
-                                            if (s.Length== "Motherboard ".Length)
-                                                s += n.Text;
+                                        if (toolTip.IndexOf("Motherboard ", StringComparison.OrdinalIgnoreCase) >= 0)
+                                            if (toolTip.Length== "Motherboard ".Length)
+                                                toolTip += n.Text;
                                             else 
-                                                s="Motherboard "+n.Text;
-                                        else s = n.Text;
+                                                toolTip="Motherboard "+n.Text;
+                                        else toolTip = n.Text;
                                     }
-                                    tile.ToolTip = s;
+                                    tile.ToolTip = toolTip;
                                     tile.Tag = n;
                                     tile.Count = ((SensorNode)n).Value;
                                 }
@@ -103,14 +103,14 @@ namespace PCSteward
                                 tile.Style = style;
                                 if (node.Text.IndexOf("temperature", StringComparison.OrdinalIgnoreCase) < 0)
                                 {
-                                    if (s.IndexOf("Motherboard ", StringComparison.OrdinalIgnoreCase) >= 0)
-                                        if (s.Length== "Motherboard ".Length)
-                                            s +=node.Text;
+                                    if (toolTip.IndexOf("Motherboard ", StringComparison.OrdinalIgnoreCase) >= 0)
+                                        if (toolTip.Length== "Motherboard ".Length)
+                                            toolTip +=node.Text;
                                         else 
-                                            s="Motherboard "+node.Text;
-                                    else s = node.Text;
+                                            toolTip="Motherboard "+node.Text;
+                                    else toolTip = node.Text;
                                 }
-                                tile.ToolTip = s;
+                                tile.ToolTip = toolTip;
                                 tile.Tag = node;
                                 tile.Count = ((SensorNode)node).Value;
                             }
@@ -203,8 +203,8 @@ namespace PCSteward
                 // A lone "No Data" label means there is nothing to refresh, so polling stops.
                 if (wrapPanSensors.Children.Count == 1)
                 {
-                    DependencyObject o = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault( x => x is Label && ((Label)x).Content.ToString().IndexOf("no data",StringComparison.OrdinalIgnoreCase)>=0);
-                    if (o != null) { Stop();  return; }
+                    DependencyObject noDataLabel = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault( x => x is Label && ((Label)x).Content.ToString().IndexOf("no data",StringComparison.OrdinalIgnoreCase)>=0);
+                    if (noDataLabel != null) { Stop();  return; }
                 }
                     foreach (Node tm in treeModel.Nodes[0].Nodes)
                     {
@@ -221,16 +221,16 @@ namespace PCSteward
                                             if (wrapPanSensors.Children.Count > 0)
                                             {
                                                 // The tile made for this very sensor gets the value.
-                                                DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == n);
-                                                if (a != null && a is Tile) ((Tile)a).Count = ((SensorNode)n).Value;
+                                                DependencyObject tile = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == n);
+                                                if (tile != null && tile is Tile) ((Tile)tile).Count = ((SensorNode)n).Value;
                                             }
                                         }
                                     }
                                 }
                                 else if (node is SensorNode)
                                 {
-                                    DependencyObject a = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == node);
-                                    if (a != null && a is Tile) ((Tile)a).Count = ((SensorNode)node).Value;
+                                    DependencyObject tile = TreeHelper.GetChildObjects(wrapPanSensors).FirstOrDefault(x => x is Tile && ((Tile)x).Tag == node);
+                                    if (tile != null && tile is Tile) ((Tile)tile).Count = ((SensorNode)node).Value;
                                 }
 
 

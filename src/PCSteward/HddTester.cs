@@ -436,7 +436,7 @@ namespace PCSteward
                 sw.Stop();
                 time.Stop();
                 // Mean seconds per read; 0 if nothing was read.
-                return R_a > 0 ? (double)(time.Duration / R_a) : 0;
+                return R_a > 0 ? time.Duration / R_a : 0;
             }            
         }
         /// <summary>
@@ -456,23 +456,23 @@ namespace PCSteward
                 wThread[i].Priority = ThreadPriority.AboveNormal;
                 wThread[i].Start(tp);
             }
-            double likvid = 0;
+            double totalDuration = 0;
             for(int i=0; i < 64; i++)
             {
                 wThread[i].Join(); // wait thread to finish
                 // Join must come before reading async_timers[i], which the thread sets.
-                likvid += async_timers[i].Duration;
+                totalDuration += async_timers[i].Duration;
             }
             async_timer.Stop();
             if (async_error != null) throw new IOException(async_error.Message, async_error);
-            double overallVelocity = likvid / 64; 
+            double meanDuration = totalDuration / 64;
             if (worker.CancellationPending)
             {
                 // delete temp files
                 Thread thread2 = new Thread(delegate () { DeleteSeqFile(path, true); });
                 thread2.Start();
             }
-            return 1024/overallVelocity;
+            return 1024/meanDuration;
         }
         public void async_4k_write(object o)
         {
@@ -631,7 +631,6 @@ namespace PCSteward
         internal double Read_Async_4K(string path, BackgroundWorker bgw)
         {
             Thread[] rThread = new Thread[64];
-            double overallVelocity = 0;
             for (int i = 0; i < 64; i++)
             {
                 ThreadData tp = new ThreadData(path, i, bgw);
@@ -639,14 +638,14 @@ namespace PCSteward
                 rThread[i].Priority = ThreadPriority.AboveNormal;
                 rThread[i].Start(tp);
             }
-            double likvid = 0;
+            double totalDuration = 0;
             for (int i = 0; i < 64; i++)
             {
                 rThread[i].Join(); // wait threads to finish
-                likvid += async_timers[i].Duration;
+                totalDuration += async_timers[i].Duration;
             }
-            double overallVelocityS = likvid / 64;
-            return 1024/overallVelocityS;
+            double meanDuration = totalDuration / 64;
+            return 1024/meanDuration;
         }
         private void async_4k_read(object o)
         {
