@@ -49,10 +49,8 @@ namespace PCSteward
                 int i = 0;
                 while (i < input.Length)
                 {
-                    if (Char.IsDigit(input[i]) || Char.IsPunctuation(input[i])) { }
-                    else break;
+                    if (!Char.IsDigit(input[i]) && !Char.IsPunctuation(input[i])) break;
                     i++;
-                    continue;
                 }
                 if (i == input.Length) return true;
             }
