@@ -90,9 +90,8 @@ namespace PCSteward
                                     tile.ToolTip = toolTip;
                                     tile.Tag = n;
                                     tile.Count = ((SensorNode)n).Value;
+                                    wrapPanSensors.Children.Add(tile);
                                 }
-                                // Only a tile made for this node is added, never the previous one.
-                                if (n is SensorNode) wrapPanSensors.Children.Add(tile);
                             }
                         }
                         else
@@ -113,8 +112,8 @@ namespace PCSteward
                                 tile.ToolTip = toolTip;
                                 tile.Tag = node;
                                 tile.Count = ((SensorNode)node).Value;
+                                wrapPanSensors.Children.Add(tile);
                             }
-                            if (node is SensorNode) wrapPanSensors.Children.Add(tile);
                         }
                     }
                 }
