@@ -23,10 +23,5 @@ namespace PCSteward
             var node = parent as Node;
             return (node == null ? treeModel.Nodes : node.Nodes).Where(x => x.IsVisible);
         }
-
-        public bool HasChildren(object parent)
-        {
-            return GetChildren(parent).Cast<object>().Any();
-        }
     }
 }

@@ -11,8 +11,6 @@ namespace MahApps.Metro.Controls.Tree
     public interface ITreeModel
     {
         IEnumerable GetChildren(object parent);
-
-        bool HasChildren(object parent);
     }
 
     /// <summary>
@@ -34,8 +32,9 @@ namespace MahApps.Metro.Controls.Tree
         }
 
         /// <summary>
-        /// Shows the items again with their current text. Where a level has other items than
-        /// before it is built anew; otherwise its items stay, with their expansion and selection.
+        /// Shows the items again with their current text. Where a level has another number of
+        /// items than before it is built anew, and a level with none is emptied; otherwise its
+        /// items stay, with their expansion and selection.
         /// </summary>
         public void UpdateTree()
         {
@@ -56,10 +55,7 @@ namespace MahApps.Metro.Controls.Tree
             {
                 var item = (TreeViewItem)items[i];
                 item.Header = children[i].ToString();
-                if (model.HasChildren(children[i]))
-                    Fill(item.Items, children[i]);
-                else
-                    item.Items.Clear();
+                Fill(item.Items, children[i]);
             }
         }
     }
