@@ -84,7 +84,7 @@ namespace OpenHardwareMonitor.Hardware
         /// </summary>
         public void Open()
         {
-            hardware = new IHardware[] { new CpuLoad() };
+            hardware = new IHardware[] { new Cpu() };
             foreach (var hw in hardware)
                 if (HardwareAdded != null)
                     HardwareAdded(hw);
@@ -108,7 +108,7 @@ namespace OpenHardwareMonitor.Hardware
     /// The processor, named as the registry names it, with its total load in percent, its clocks in
     /// MHz and, where Windows reports a thermal zone, its temperature in °C.
     /// </summary>
-    internal class CpuLoad : IHardware
+    internal class Cpu : IHardware
     {
         private const string ThermalZoneQuery = "SELECT CurrentTemperature FROM MSAcpi_ThermalZoneTemperature";
         private readonly Sensor total = new Sensor { Name = "CPU Total", SensorType = SensorType.Load };
@@ -118,7 +118,7 @@ namespace OpenHardwareMonitor.Hardware
         private readonly ISensor[] sensors;
         private PerformanceCounter counter;
 
-        public CpuLoad()
+        public Cpu()
         {
             var key = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0");
             object name = key != null ? key.GetValue("ProcessorNameString") : null;
